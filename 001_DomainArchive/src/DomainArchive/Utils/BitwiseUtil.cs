@@ -1,0 +1,10 @@
+namespace DomainArchive.Utils
+{
+    public static class BitwiseUtil
+    {
+        public static bool IsBitSet(int value, int pos)
+        {
+            return (value & (1 << pos)) != 0;
+        }
+    }
+}

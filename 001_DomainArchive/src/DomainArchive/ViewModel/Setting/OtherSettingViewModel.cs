@@ -1,0 +1,7 @@
+namespace DomainArchive.ViewModel.Setting
+{
+    public class OtherSettingViewModel
+    {
+        public int ExternalTriggerStopType { get; set; }
+    }
+}

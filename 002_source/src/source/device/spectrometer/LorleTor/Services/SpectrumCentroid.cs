@@ -1,0 +1,81 @@
+using LorleTor.Algorithms;
+using System;
+
+namespace LorleTor.Services
+{
+    class SpectrumCentroid
+    {
+        private SavitzkyGolaySmooth _savitzkyGolaySmooth;
+        public SpectrumCentroid()
+        {
+           
+            _savitzkyGolaySmooth = new SavitzkyGolaySmooth();
+           
+        }
+
+        public Double CalcCentroid(double[] wavelength, double[] intensity)
+        {
+            if (wavelength == null || intensity == null)
+            {
+                return 0;
+            }
+           
+            if (wavelength.Length != intensity.Length)
+            {
+                return 0;
+            }
+            double[] smoothedData = _savitzkyGolaySmooth.Smoothing(intensity);
+            MinusMeans(smoothedData);
+            double[] correctedData = AlgorithmCommon.NewBaselineCorrectionInt2(smoothedData, smoothedData.Length);
+            return DoCalcCentroid(wavelength, correctedData);
+        }
+
+        private void MinusMeans(double[] smoothedData)
+        {
+            int length = smoothedData.Length;
+            double tem = 0;
+            double be = 0;
+            for (int i = 0; i < length; i++)
+            {
+                tem += smoothedData[i];
+            }
+            be = tem / length;
+            for (int i = 0; i < length; i++)
+            {
+                smoothedData[i] = smoothedData[i] - be;
+                if (smoothedData[i] < 0)
+                {
+                    smoothedData[i] = 0;
+                }
+            }
+        }
+
+        private double DoCalcCentroid(double[] wavelength, double[] intensity)
+        {
+            int len = intensity.Length;
+            int itemcount = 0;
+            double[] y = new double[len];
+            double[] x = new double[len];
+            int maxindex = AlgorithmCommon.find_max(intensity);
+            double thres = intensity[maxindex] * 0.35;
+            for (int i = 0; i < len; i++)
+            {
+                if (intensity[i] > thres)
+                {
+                    y[itemcount] = intensity[i];
+                    x[itemcount] = wavelength[i];
+                    itemcount++;
+                }
+            }
+            double nume = 0;
+            double demo = 0;
+            for (int i = 0; i < itemcount; i++)
+            {
+                nume += x[i] * y[i];
+                demo += y[i];
+            }
+            double centroid = nume / demo;
+            return centroid;
+        }
+    }
+}
