@@ -725,6 +725,7 @@ namespace LorleTor
             }
 
             PT50030dll.setNonlinearityCorrectionCoefficient(factorarraysT);
+            linearfactorarraysp = PT50030dll.getNonlinearityCorrectionCoefficient();
             setlinearpowerarray();
             System.Runtime.InteropServices.Marshal.FreeHGlobal(buf);
             return true;

@@ -29,7 +29,7 @@ namespace DomainArchive.Services.Iirradiance
 
         private IUserCfg _userCfg;
 
-        public static void InitAfterNewConnected(LorleTor wrapper, bool isDeviceConnected)
+        public static void InitAfterNewConnected(LorleTor.LorleTor wrapper, bool isDeviceConnected)
         {
             CALIBRATION_COEFF = null;
             if (isDeviceConnected)
@@ -123,7 +123,7 @@ namespace DomainArchive.Services.Iirradiance
             {
                 var row = new List<string>();
                 row.Add(i.ToString());
-                row.Add(CALIBRATION_COEFF[i].ToString());
+                row.Add(CALIBRATION_COEFF[i].ToString(CultureInfo.InvariantCulture));
                 rows.Add(row);
             }
             await CsvUtil.WriteAppendAsync(filePath, rows);
