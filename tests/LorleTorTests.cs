@@ -64,6 +64,7 @@ namespace SpectrometerToolkit.Tests
             Assert.Equal(12, this._wrapper.getManufacturers().Length);
             Assert.Equal(12, this._wrapper.getVersion().Length);
             Assert.NotNull(this._wrapper.getCaseTEMP());
+            Assert.Equal(5, this._wrapper.getCircuitboardTemperature().Length);
             Assert.Equal(2, this._wrapper.readAngle().Length);
         }
 
@@ -85,6 +86,17 @@ namespace SpectrometerToolkit.Tests
             Assert.True(this._wrapper.setXenonFrequency(5));
             Assert.Equal(5, this._wrapper.getXenonFrequency());
             this._wrapper.setPixelAccumulation(1);
+
+            Assert.True(this._wrapper.getIntegrationTimeMinimum() >= this._wrapper.getIntegrationTimeBase());
+            Assert.True(this._wrapper.getIntegrationTimeIncrement() > 0);
+            Assert.True(this._wrapper.getCCDFrequency() > 0);
+            Assert.True(this._wrapper.setGPIOEnable(1));
+            Assert.True(this._wrapper.setXianDeng(3));
+            Assert.True(this._wrapper.setDelayLDTime(10));
+            Assert.True(this._wrapper.setXenonLampVoltage(5));
+            Assert.True(this._wrapper.setXenonLampDelay(10));
+            Assert.True(this._wrapper.setLDPower(50));
+            this._wrapper.setModelNum(2);
         }
 
         [Fact]
@@ -108,6 +120,10 @@ namespace SpectrometerToolkit.Tests
 
             Assert.True(this._wrapper.getDarkSpectrum(10000));
             Assert.True(this._wrapper.getSpectrumdata().array[peak] < shortPeak);
+            Assert.True(this._wrapper.setLAMPEnable(false));
+            this._wrapper.getSpectrum(10000);
+            Assert.True(this._wrapper.ReadSpectrum().array[peak] < shortPeak);
+            this._wrapper.setLAMPEnable(true);
 
             Assert.True(this._wrapper.getExtTrigSpectrum(10000));
             this._wrapper.stopexttrig();
