@@ -26,6 +26,7 @@ namespace SpectrometerToolkit.Tests
             Assert.True(service.Save("ShowIrradiance", true));
             Assert.True(service.Save("IrradianceAngle", 12.5f));
             Assert.True(service.Save("AcquireInterval", 300));
+            Assert.True(service.Save("SaveFileDate", "yyyyMMdd"));
 
             Assert.Equal("spectrum", userCfg.SaveFilePrefix);
             Assert.Equal(1, userCfg.Language);
@@ -38,6 +39,7 @@ namespace SpectrometerToolkit.Tests
             Assert.Contains("ShowIrradiance=True", lines);
             Assert.Contains("IrradianceAngle=12.5", lines);
             Assert.Contains("AcquireInterval=300", lines);
+            Assert.Contains("SaveFileDate=yyyyMMdd", lines);
 
             Assert.Throws<ArgumentException>(() => service.Save("Other", "SaveFilePrefix", "x"));
             Assert.Throws<ArgumentException>(() => service.Save("Other", "Language", 1));

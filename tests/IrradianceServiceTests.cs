@@ -120,6 +120,7 @@ namespace SpectrometerToolkit.Tests
             {
                 await this._service.SaveCoeffAsync(new List<double> { 1.5, 2.25 }, SN);
                 Assert.True((await this._service.ExportCoeffAsync(file)).Item1);
+                Assert.True((await this._service.ExportCoeffAsync(file)).Item1);
                 IrradianceService.InitAfterNewConnected(null, false);
                 var imported = await this._service.ImportCoeffAsync(file, 2);
                 Assert.True(imported.Item1);

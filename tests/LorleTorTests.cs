@@ -371,7 +371,9 @@ namespace SpectrometerToolkit.Tests
         {
             var wavelength = Enumerable.Range(0, 101).Select(i => 500.0 + i).ToArray();
             var intensity = wavelength.Select(l => 200 + 5000 * Math.Exp(-Math.Pow((l - 550.3) / 4, 2))).ToArray();
+            var before = intensity.ToArray();
             Assert.InRange(this._wrapper.CalcCentroid(wavelength, intensity), 550.1, 550.5);
+            Assert.Equal(before, intensity);
             Assert.Equal(0, this._wrapper.CalcCentroid(wavelength, intensity.Take(50).ToArray()));
             Assert.Equal(0, this._wrapper.CalcCentroid(null, intensity));
         }

@@ -2000,7 +2000,7 @@ namespace LorleTor
             }
             else
             {
-                if (dataList.Last() == 0)
+                if (dataList.LastOrDefault() == 0)
                 {
                     for (int i = 0; i < count; i++)
                     {

@@ -70,7 +70,11 @@ namespace DomainArchive.Configurations
             }
             else if (type == typeof(int))
             {
-                cfg[section][key].FloatValue = (int)(object)value;
+                cfg[section][key].IntValue = (int)(object)value;
+            }
+            else if (type == typeof(string))
+            {
+                cfg[section][key].StringValue = (string)(object)value;
             }
             cfg.SaveToFile(_userCfg.CfgFilePath);
 

@@ -126,6 +126,11 @@ namespace DomainArchive.Services.Iirradiance
                 row.Add(CALIBRATION_COEFF[i].ToString(CultureInfo.InvariantCulture));
                 rows.Add(row);
             }
+
+            if (File.Exists(filePath))
+            {
+                File.Delete(filePath);
+            }
             await CsvUtil.WriteAppendAsync(filePath, rows);
 
             return Tuple.Create(true, _localize.GetString(LocalizeConstant.OPERATE_SUCCESS));
@@ -232,7 +237,7 @@ namespace DomainArchive.Services.Iirradiance
 
             for (var r = 0; r < data.Count; r++)
             {
-                result[r] = float.Parse(data[r][1], CultureInfo.InvariantCulture);
+                result[r] = double.Parse(data[r][1], CultureInfo.InvariantCulture);
             }
 
             if (result.Length != pixelCount)

@@ -10,6 +10,7 @@ namespace LorleTor.Services
         {
            
             _savitzkyGolaySmooth = new SavitzkyGolaySmooth();
+            _savitzkyGolaySmooth.Iterator = 3;
            
         }
 
@@ -74,7 +75,7 @@ namespace LorleTor.Services
                 nume += x[i] * y[i];
                 demo += y[i];
             }
-            double centroid = nume / demo;
+            double centroid = demo == 0 ? 0 : nume / demo;
             return centroid;
         }
     }
