@@ -9,13 +9,13 @@ namespace LorleTor
     public class LorleTor
     {
         static Spectrum spectrum_data = new Spectrum();
-        static float[] wavelengtharray = new float[4096];
-        static float[] g_powerarray = new float[4096];
-        static float[] denoised_data = new float[4096];
-        private int[] data1 = new int[4096];
-        private int[] original_dark1 = new int[4096];
-        private float[] linear_power1 = new float[4096];
-        private float[] linerdata1 = new float[4096];
+        static float[] wavelengtharray = new float[PT50030struct.SPECTRUM_SIZE];
+        static float[] g_powerarray = new float[PT50030struct.SPECTRUM_SIZE];
+        static float[] denoised_data = new float[PT50030struct.SPECTRUM_SIZE];
+        private int[] data1 = new int[PT50030struct.SPECTRUM_SIZE];
+        private int[] original_dark1 = new int[PT50030struct.SPECTRUM_SIZE];
+        private float[] linear_power1 = new float[PT50030struct.SPECTRUM_SIZE];
+        private float[] linerdata1 = new float[PT50030struct.SPECTRUM_SIZE];
         static DarkFactorArraysp darkfactorarraysp = new DarkFactorArraysp();
         static FactorArraysp linearfactorarraysp = new FactorArraysp();
         static FactorArraysp shapefactorarraysp = new FactorArraysp();
@@ -26,7 +26,7 @@ namespace LorleTor
 
         public LorleTor()
         {
-            spectrum_data.array = new int[4096];
+            spectrum_data.array = new int[PT50030struct.SPECTRUM_SIZE];
             darkfactorarraysp = PT50030dll.getDarkCorrectionCoefficient();
             shapefactorarraysp = PT50030dll.getShapeCorrectionCoefficient();
             linearfactorarraysp = PT50030dll.getNonlinearityCorrectionCoefficient();
@@ -163,7 +163,7 @@ namespace LorleTor
             spectrum_data.valid_flag = spectrumspinfo.valid_flag;
             unsafe
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     spectrum_data.array[i] = spectrumspinfo.array[i];
                 }
@@ -174,12 +174,12 @@ namespace LorleTor
         public int[] ReadSpectrum(ref int data_valid_flag)            //Get the spectrum data
         {
             Spectrumsp spectrumspinfo = new Spectrumsp();
-            int[] array = new int[4096];
+            int[] array = new int[PT50030struct.SPECTRUM_SIZE];
             spectrumspinfo = PT50030dll.ReadSpectrum();
             data_valid_flag = spectrumspinfo.valid_flag;
             unsafe
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     array[i] = spectrumspinfo.array[i];
                 }
@@ -193,7 +193,7 @@ namespace LorleTor
             spectrum_data.valid_flag = spectrumspinfo.valid_flag;
             unsafe
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     spectrum_data.array[i] = spectrumspinfo.array[i];
                 }
@@ -237,7 +237,7 @@ namespace LorleTor
         }
         public int readPixelAccumulation()    //Read out the number of pixels binned
         {
-            byte[] pData = new byte[1];
+            byte[] pData = new byte[PT50030INFSize.PIXEL_SIZE];
             PT50030dll.readPixelAccumulation(pData);
 
             return pData[0];
@@ -252,7 +252,7 @@ namespace LorleTor
         }
         public int readGain()					//readGain
         {
-            byte[] pData = new byte[1];
+            byte[] pData = new byte[PT50030INFSize.GAIN_SIZE];
             PT50030dll.readGain(pData);
 
             return pData[0];
@@ -362,7 +362,7 @@ namespace LorleTor
         public bool setProductDate(string str)   // Set the production date of the SpectraMeter
         {
             byte[] date = System.Text.Encoding.ASCII.GetBytes(str);
-            if (date.GetLength(0) != 8)
+            if (date.GetLength(0) != PT50030INFSize.PRODUCTDATE_SIZE)
                 return false;
             else
             {
@@ -375,7 +375,7 @@ namespace LorleTor
 
         public string getProductDate()               //Read out the production date of the SpectraMeter
         {
-            byte[] pData = new byte[8];
+            byte[] pData = new byte[PT50030INFSize.PRODUCTDATE_SIZE];
             PT50030dll.getProductDate(pData);
             return System.Text.Encoding.ASCII.GetString(pData);
         }
@@ -383,7 +383,7 @@ namespace LorleTor
         public bool setProductPN(string str)   // Set the product PN of the SpectraMeter
         {
             byte[] date = System.Text.Encoding.ASCII.GetBytes(str);
-            if (date.GetLength(0) != 11)
+            if (date.GetLength(0) != PT50030INFSize.PN_SIZE)
                 return false;
             else
             {
@@ -396,7 +396,7 @@ namespace LorleTor
 
         public string getProductPN()               //Read out the product PN of the SpectraMeter
         {
-            byte[] pData = new byte[11];
+            byte[] pData = new byte[PT50030INFSize.PN_SIZE];
             PT50030dll.getProductPN(pData);
             return System.Text.Encoding.ASCII.GetString(pData);
         }
@@ -404,7 +404,7 @@ namespace LorleTor
         public bool setHardwareVersion(string str)   // Set the hardware version of the SpectraMeter
         {
             byte[] date = System.Text.Encoding.ASCII.GetBytes(str);
-            if (date.GetLength(0) != 5)
+            if (date.GetLength(0) != PT50030INFSize.HVER_SIZE)
                 return false;
             else
             {
@@ -417,7 +417,7 @@ namespace LorleTor
 
         public string getVersion()               //Read out the version of the SpectraMeter
         {
-            byte[] pData = new byte[12];
+            byte[] pData = new byte[PT50030INFSize.VER_SIZE];
             PT50030dll.getVersion(pData);
             return System.Text.Encoding.ASCII.GetString(pData);
         }
@@ -425,7 +425,7 @@ namespace LorleTor
         public bool setProductSN(string str)   // Set the product SN of the SpectraMeter
         {
             byte[] sn = System.Text.Encoding.ASCII.GetBytes(str);
-            if (sn.GetLength(0) != 16)
+            if (sn.GetLength(0) != PT50030INFSize.SN_SIZE)
                 return false;
             else
             {
@@ -438,7 +438,7 @@ namespace LorleTor
 
         public string getProductSN()               //Read out the product SN of the SpectraMeter
         {
-            byte[] pData = new byte[16];
+            byte[] pData = new byte[PT50030INFSize.SN_SIZE];
             PT50030dll.getProductSN(pData);
             return System.Text.Encoding.ASCII.GetString(pData);
         }
@@ -457,7 +457,7 @@ namespace LorleTor
 
         public string getCCDTecTemperature()          //Read out the tecmperature of the CCD
         {
-            byte[] pData = new byte[5];
+            byte[] pData = new byte[PT50030INFSize.TEMP_SIZE];
             byte debinfo = PT50030dll.getCCDTecTemperature(pData);
             if (debinfo == 0)
                 return null;
@@ -467,7 +467,7 @@ namespace LorleTor
 
         public string getCircuitboardTemperature()    //Read out the temperature of the SpectraMeter's circuitboard
         {
-            byte[] pData = new byte[5];
+            byte[] pData = new byte[PT50030INFSize.TEMP_SIZE];
             PT50030dll.getCircuitboardTemperature(pData);
             return System.Text.Encoding.ASCII.GetString(pData);
         }
@@ -974,11 +974,11 @@ namespace LorleTor
         //process raw spectrum
         public float[] getFilterData(double[] original_data, int boxcar)
         {
-            int[] ioriginal_data = new int[4096];
+            int[] ioriginal_data = new int[PT50030struct.SPECTRUM_SIZE];
 
             if (boxcar == 0)
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     denoised_data[i] = (float)original_data[i];
                     ioriginal_data[i] = (int)original_data[i];
@@ -986,7 +986,7 @@ namespace LorleTor
             }
             else
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     ioriginal_data[i] = (int)original_data[i];
                 }
@@ -997,8 +997,8 @@ namespace LorleTor
         }
         public float[] getdata(double[] original_data, int sigma_selected, bool deductdark)
         {
-            int[] iorginal_data = new int[4096];
-            int[] idenoised_data = new int[4096];
+            int[] iorginal_data = new int[PT50030struct.SPECTRUM_SIZE];
+            int[] idenoised_data = new int[PT50030struct.SPECTRUM_SIZE];
 
             if (sigma_selected == 0)
             {
@@ -1108,7 +1108,7 @@ namespace LorleTor
         {
             if (deductdark)
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     data1[i] = (int)original_data[i];
                 }
@@ -1116,21 +1116,21 @@ namespace LorleTor
             }
             else
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     data1[i] = (int)original_data[i];
                 }
                 original_dark1 = data1;
             }
 
-            for (int i = 0; i < 4096; i++)
+            for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
             {
                 linerdata1[i] = (float)original_dark1[i];
             }
 
             if (linear)
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     if (linerdata1[i] < 0)
                         linerdata1[i] = 0;
@@ -1144,14 +1144,14 @@ namespace LorleTor
 
             if (sigma_selected == 0)
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     denoised_data[i] = (float)linear_power1[i];
                 }
             }
             else
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     data1[i] = (int)linear_power1[i];
                 }
@@ -1161,7 +1161,7 @@ namespace LorleTor
             if (wavecorretion)
             {
                 spdll.shapeCalibration(denoised_data, g_powerarray, shapefactorarraysp, pixaddnum);
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     if (g_powerarray[i] > 65535)
                         g_powerarray[i] = 65535;
@@ -1169,7 +1169,7 @@ namespace LorleTor
             }
             else
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     g_powerarray[i] = denoised_data[i];
                 }
@@ -1184,8 +1184,8 @@ namespace LorleTor
             if (ret == IntPtr.Zero)
                 return null;
 
-            var result = new float[4096];
-            System.Runtime.InteropServices.Marshal.Copy(ret, result, 0, 4096);
+            var result = new float[PT50030struct.SPECTRUM_SIZE];
+            System.Runtime.InteropServices.Marshal.Copy(ret, result, 0, PT50030struct.SPECTRUM_SIZE);
             if (result == null || result.Length <= 0)
                 return null;
 
@@ -1195,9 +1195,9 @@ namespace LorleTor
         //process raw spectrum
         public float[] getPower(int[] data, int sigma_selected, int pixaddnum)
         {
-            int[] iorginal_data = new int[4096];
-            float[] denoised_data = new float[4096];             //Denoised data
-            float[] linear_power = new float[4096];
+            int[] iorginal_data = new int[PT50030struct.SPECTRUM_SIZE];
+            float[] denoised_data = new float[PT50030struct.SPECTRUM_SIZE];             //Denoised data
+            float[] linear_power = new float[PT50030struct.SPECTRUM_SIZE];
 
             if (g_bdeductdarkstate == true)
             {
@@ -1210,7 +1210,7 @@ namespace LorleTor
 
             if (sigma_selected == 0)
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     denoised_data[i] = (float)iorginal_data[i];
                 }
@@ -1299,7 +1299,7 @@ namespace LorleTor
 
         private int[] deductDark(int[] original, int integrationtime, int pixaddnum)
         {
-            int[] original_dark = new int[4096];
+            int[] original_dark = new int[PT50030struct.SPECTRUM_SIZE];
             deductDark(original, darkfactorarraysp, original_dark, integrationtime, pixaddnum);
             return original_dark;
         }
@@ -1307,7 +1307,7 @@ namespace LorleTor
         //denoising
         private float[] gaussFilter(int[] original_dark, int sigma_selected)
         {
-            float[] denoised_data = new float[4096];
+            float[] denoised_data = new float[PT50030struct.SPECTRUM_SIZE];
             spdll.gaussFilter(original_dark, denoised_data, sigma_selected);
             return denoised_data;
         }
@@ -1315,7 +1315,7 @@ namespace LorleTor
         //linear calibration
         private float[] linearCalibration(float[] power)
         {
-            float[] linear_power = new float[4096];
+            float[] linear_power = new float[PT50030struct.SPECTRUM_SIZE];
             spdll.linearCalibration(power, linear_power, linearfactorarraysp);
             return linear_power;
         }
@@ -1327,7 +1327,7 @@ namespace LorleTor
         //Search for the best integration time, or pixaddnum
         private float[] linearCalibration_search(float[] power, int pixaddnum)
         {
-            float[] linear_power = new float[4096];
+            float[] linear_power = new float[PT50030struct.SPECTRUM_SIZE];
             spdll.linearCalibration_search(power, linear_power, pixaddnum);
             return linear_power;
         }
@@ -1335,7 +1335,7 @@ namespace LorleTor
         //SNR improvemanet
         private float[] shapeCalibration(float[] denoised_dark, int pixaddnum)
         {
-            float[] shape_power = new float[4096];
+            float[] shape_power = new float[PT50030struct.SPECTRUM_SIZE];
             spdll.shapeCalibration(denoised_dark, shape_power, shapefactorarraysp, pixaddnum);
             return shape_power;
         }
@@ -1408,7 +1408,7 @@ namespace LorleTor
 
         public string getProductPNBySerial(string serial)
         {
-            byte[] pData = new byte[11];
+            byte[] pData = new byte[PT50030INFSize.PN_SIZE];
             if (!PT50030dll.getProductPNBySerial(serial, pData))
             {
                 return null;
@@ -1418,7 +1418,7 @@ namespace LorleTor
 
         public string getProductSNBySerial(string serial)
         {
-            byte[] pData = new byte[16];
+            byte[] pData = new byte[PT50030INFSize.SN_SIZE];
             bool ret = PT50030dll.getProductSNBySerial(serial, pData);
 
             if (!ret)
@@ -1448,8 +1448,8 @@ namespace LorleTor
             if (ptr == IntPtr.Zero)
                 return null;
 
-            var pFloat = new float[4096];
-            System.Runtime.InteropServices.Marshal.Copy(ptr, pFloat, 0, 4096);
+            var pFloat = new float[PT50030struct.SPECTRUM_SIZE];
+            System.Runtime.InteropServices.Marshal.Copy(ptr, pFloat, 0, PT50030struct.SPECTRUM_SIZE);
             if (pFloat == null || pFloat.Length <= 0)
                 return null;
             return pFloat.ToArray();
@@ -1479,10 +1479,10 @@ namespace LorleTor
             Spectrumsp spu = PT50030dll.readSpectrumBySerial(serial);
             Spectrum SpuRet = new Spectrum();
             SpuRet.valid_flag = spu.valid_flag;
-            SpuRet.array = new int[4096];
+            SpuRet.array = new int[PT50030struct.SPECTRUM_SIZE];
             unsafe
             {
-                for (int i = 0; i < 4096; i++)
+                for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
                     SpuRet.array[i] = spu.array[i];
                 }
@@ -1516,8 +1516,8 @@ namespace LorleTor
             if (ret == IntPtr.Zero)
                 return null;
 
-            var result = new float[4096];
-            System.Runtime.InteropServices.Marshal.Copy(ret, result, 0, 4096);
+            var result = new float[PT50030struct.SPECTRUM_SIZE];
+            System.Runtime.InteropServices.Marshal.Copy(ret, result, 0, PT50030struct.SPECTRUM_SIZE);
             if (result == null || result.Length <= 0)
                 return null;
 
@@ -1531,7 +1531,7 @@ namespace LorleTor
 
         public string getCCDTecTEMPBySerial(string serial)
         {
-            byte[] pData = new byte[5];
+            byte[] pData = new byte[PT50030INFSize.TEMP_SIZE];
             bool ret = PT50030dll.getCCDTecTEMPBySerial(serial, pData);
 
             if (!ret)
@@ -1542,7 +1542,7 @@ namespace LorleTor
 
         public string getCaseTEMPBySerial(string serial)
         {
-            byte[] pData = new byte[5];
+            byte[] pData = new byte[PT50030INFSize.TEMP_SIZE];
             bool ret = PT50030dll.getCaseTEMPBySerial(serial, pData);
 
             if (!ret)
@@ -1956,7 +1956,7 @@ namespace LorleTor
 
         public string getCaseTEMP()
         {
-            byte[] pData = new byte[5];
+            byte[] pData = new byte[PT50030INFSize.TEMP_SIZE];
             bool ret = PT50030dll.getCaseTEMP(pData);
 
             if (!ret)
