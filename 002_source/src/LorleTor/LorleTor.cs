@@ -94,8 +94,7 @@ namespace LorleTor
         }
         public IntPtr GetWnd()
         {
-            IntPtr hWnd = new IntPtr();
-            hWnd = PT50030dll.GetWnd();
+            IntPtr hWnd = PT50030dll.GetWnd();
             return hWnd;
         }
 
@@ -109,8 +108,7 @@ namespace LorleTor
 
         public int getCCDFrequency()           //Read out the CCDFrequency of the SpectraMeter
         {
-            int frequency = PT50030dll.getCCDFrequency();
-            return frequency;
+            return PT50030dll.getCCDFrequency();
         }
 
         public bool getSpectrumLaman(int integrationtime)	//used by laman
@@ -158,8 +156,7 @@ namespace LorleTor
 
         public Spectrum ReadSpectrum()            //Get the spectrum data
         {
-            Spectrumsp spectrumspinfo = new Spectrumsp();
-            spectrumspinfo = PT50030dll.ReadSpectrum();	
+            Spectrumsp spectrumspinfo = PT50030dll.ReadSpectrum();	
             spectrum_data.valid_flag = spectrumspinfo.valid_flag;
             unsafe
             {
@@ -173,9 +170,8 @@ namespace LorleTor
 
         public int[] ReadSpectrum(ref int data_valid_flag)            //Get the spectrum data
         {
-            Spectrumsp spectrumspinfo = new Spectrumsp();
             int[] array = new int[PT50030struct.SPECTRUM_SIZE];
-            spectrumspinfo = PT50030dll.ReadSpectrum();
+            Spectrumsp spectrumspinfo = PT50030dll.ReadSpectrum();
             data_valid_flag = spectrumspinfo.valid_flag;
             unsafe
             {
@@ -528,8 +524,7 @@ namespace LorleTor
 
         public float[,] readDarkCoefficientsFromSpectrometer()  //Read out the user dark coefficients from the SpectraMeter
         {
-            DarkFactorArraysp factorarraysT = new DarkFactorArraysp();
-            factorarraysT = PT50030dll.readDarkCoefficientsFromSpectrometer();
+            DarkFactorArraysp factorarraysT = PT50030dll.readDarkCoefficientsFromSpectrometer();
             int length = factorarraysT.iFactorLenth;
 
             float[,] array = new float[length, 2];
@@ -581,8 +576,7 @@ namespace LorleTor
 
         public float[,] getDarkCorrectionCoefficient()   //Read out the user dark coefficients from the SDK
         {
-            DarkFactorArraysp factorarraysT = new DarkFactorArraysp();
-            factorarraysT = PT50030dll.getDarkCorrectionCoefficient();
+            DarkFactorArraysp factorarraysT = PT50030dll.getDarkCorrectionCoefficient();
             int length = factorarraysT.iFactorLenth;
             float[,] array = new float[length, 2];
 
@@ -622,8 +616,7 @@ namespace LorleTor
 
         public float[] readShapeCoefficientsFromSpectrometer()    //Read out the user shape coefficients from the SpectraMeter
         {
-            FactorArraysp factorarraysT = new FactorArraysp();
-            factorarraysT = PT50030dll.readShapeCoefficientsFromSpectrometer();
+            FactorArraysp factorarraysT = PT50030dll.readShapeCoefficientsFromSpectrometer();
             int length = factorarraysT.iFactorLenth;
             float[] array = new float[length];
             unsafe
@@ -656,8 +649,7 @@ namespace LorleTor
 
         public float[] getShapeCorrectionCoefficient()    //Read out the user shape coefficients from the SDK
         {
-            FactorArraysp factorarraysT = new FactorArraysp();
-            factorarraysT = PT50030dll.getShapeCorrectionCoefficient();
+            FactorArraysp factorarraysT = PT50030dll.getShapeCorrectionCoefficient();
             int length = factorarraysT.iFactorLenth;
             float[] array = new float[length];
 
@@ -696,8 +688,7 @@ namespace LorleTor
 
         public float[] readNonlinearityCoefficientsFromSpectrometer()    //Read out the user non-linearity coefficients from the SpectraMeter
         {
-            FactorArraysp factorarraysT = new FactorArraysp();
-            factorarraysT = PT50030dll.readNonlinearityCoefficientsFromSpectrometer();
+            FactorArraysp factorarraysT = PT50030dll.readNonlinearityCoefficientsFromSpectrometer();
             int length = factorarraysT.iFactorLenth;
             float[] array = new float[length];
 
@@ -733,8 +724,7 @@ namespace LorleTor
 
         public float[] getNonlinearityCorrectionCoefficient()    //Read out the user non-linearity coefficients to the SDK
         {
-            FactorArraysp factorarraysT = new FactorArraysp();
-            factorarraysT = PT50030dll.getNonlinearityCorrectionCoefficient();
+            FactorArraysp factorarraysT = PT50030dll.getNonlinearityCorrectionCoefficient();
             int length = factorarraysT.iFactorLenth;
             float[] array = new float[length];
 
@@ -774,8 +764,7 @@ namespace LorleTor
 
         public float[] readWavelengthCoefficientsFromSpectrometer()    //Read out the user wavelength coefficients from the SpectraMeter
         {
-            FactorArraysp factorarraysT = new FactorArraysp();
-            factorarraysT = PT50030dll.readWavelengthCoefficientsFromSpectrometer();
+            FactorArraysp factorarraysT = PT50030dll.readWavelengthCoefficientsFromSpectrometer();
             int length = factorarraysT.iFactorLenth;
             float[] array = new float[length];
             unsafe
@@ -808,8 +797,7 @@ namespace LorleTor
 
         public float[] getWavelengthCorrectionCoefficient()    //Read out the user wavelength coefficients from the SDK
         {
-            FactorArraysp factorarraysT = new FactorArraysp();
-            factorarraysT = PT50030dll.getWavelengthCorrectionCoefficient();
+            FactorArraysp factorarraysT = PT50030dll.getWavelengthCorrectionCoefficient();
             int length = factorarraysT.iFactorLenth;
             float[] array = new float[length];
 
@@ -828,8 +816,7 @@ namespace LorleTor
 
         private float[,] ReadDarkFactorFromFile(String fdir)
         {
-            DarkFactorArraysp factorarraysT = new DarkFactorArraysp();
-            factorarraysT = PT50030dll.ReadDarkFactorFromFile(fdir);
+            DarkFactorArraysp factorarraysT = PT50030dll.ReadDarkFactorFromFile(fdir);
             int length = factorarraysT.iFactorLenth;
             float[,] array = new float[length, 2];
 
@@ -846,8 +833,7 @@ namespace LorleTor
 
         private float[] ReadShapeFactorFromFile(String fdir)
         {
-            FactorArraysp factorarraysT = new FactorArraysp();
-            factorarraysT = PT50030dll.ReadShapeFactorFromFile(fdir);
+            FactorArraysp factorarraysT = PT50030dll.ReadShapeFactorFromFile(fdir);
             int length = factorarraysT.iFactorLenth;
             float[] array = new float[length];
             unsafe
@@ -862,8 +848,7 @@ namespace LorleTor
 
         private float[] ReadLinearFactorFromFile(String fdir)
         {
-            FactorArraysp factorarraysT = new FactorArraysp();
-            factorarraysT = PT50030dll.ReadLinearFactorFromFile(fdir);
+            FactorArraysp factorarraysT = PT50030dll.ReadLinearFactorFromFile(fdir);
             int length = factorarraysT.iFactorLenth;
             float[] array = new float[length];
 
@@ -879,8 +864,7 @@ namespace LorleTor
 
         private float[] ReadWaveFactorFromFile(String fdir)
         {
-            FactorArraysp factorarraysT = new FactorArraysp();
-            factorarraysT = PT50030dll.ReadWaveFactorFromFile(fdir);
+            FactorArraysp factorarraysT = PT50030dll.ReadWaveFactorFromFile(fdir);
             int length = factorarraysT.iFactorLenth;
             float[] array = new float[length];
 
@@ -907,8 +891,7 @@ namespace LorleTor
         {
             int start = 0;
             int count = 0;
-            FactorArraysp factorarraysT = new FactorArraysp();
-            factorarraysT = PT50030dll.getWavelengthCorrectionCoefficient();
+            FactorArraysp factorarraysT = PT50030dll.getWavelengthCorrectionCoefficient();
 
             unsafe
             {
@@ -1023,7 +1006,7 @@ namespace LorleTor
 
                 for (int i = 0; i < original_data.Length; i++)
                 {
-                    denoised_data[i] = (float)idenoised_data[i];
+                    denoised_data[i] = idenoised_data[i];
                 }
             }
             return denoised_data;
@@ -1050,7 +1033,7 @@ namespace LorleTor
 
             for (int i = 0; i < original_data.Length; i++)
             {
-                linerdata1[i] = (float)original_dark1[i];
+                linerdata1[i] = original_dark1[i];
             }
 
 
@@ -1090,7 +1073,7 @@ namespace LorleTor
             {
                 for (int i = 0; i < original_data.Length; i++)
                 {
-                    g_powerarray[i] = (float)linear_power1[i];
+                    g_powerarray[i] = linear_power1[i];
                 }
             }
             else
@@ -1125,7 +1108,7 @@ namespace LorleTor
 
             for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
             {
-                linerdata1[i] = (float)original_dark1[i];
+                linerdata1[i] = original_dark1[i];
             }
 
             if (linear)
@@ -1146,7 +1129,7 @@ namespace LorleTor
             {
                 for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
-                    denoised_data[i] = (float)linear_power1[i];
+                    denoised_data[i] = linear_power1[i];
                 }
             }
             else
@@ -1212,7 +1195,7 @@ namespace LorleTor
             {
                 for (int i = 0; i < PT50030struct.SPECTRUM_SIZE; i++)
                 {
-                    denoised_data[i] = (float)iorginal_data[i];
+                    denoised_data[i] = iorginal_data[i];
                 }
             }
             else
@@ -1684,7 +1667,7 @@ namespace LorleTor
         public bool setTracePointWaterAnalysis(int[] values)
         {
             byte[] tmp = Enumerable.Repeat((byte)0xFF, 21).ToArray();
-            tmp[0] = (byte)10; // 监测点数量
+            tmp[0] = 10; // 监测点数量
 
             for (int i = 0; i < values.Length; i++)
             {

@@ -2,7 +2,6 @@ namespace LorleTor.Algorithms
 {
     internal class AlgorithmCommon
     {
-        private static double[] maxAndMin = new double[2];
         public static double[] NewBaselineCorrectionInt2(double[] origin_signal_1, int lenght)
         {
             int m = lenght;
@@ -35,7 +34,7 @@ namespace LorleTor.Algorithms
                 double[] signal_correction = new double[m];
                 for (int num = 0; num < m; num++)
                 {
-                    double[] signal_tmp = new double[(num + w - num)];
+                    double[] signal_tmp = new double[w];
                     for (int j = 0; j < signal_tmp.Length; j++)
                     {
                         signal_tmp[j] = t2[j + num];
@@ -76,14 +75,14 @@ namespace LorleTor.Algorithms
             int l = -1;
             if (array.Length != 0)
             {
-                maxAndMin[0] = array[0];
+                double max = array[0];
                 l = 0;
                 for (int i = 0; i < array.Length; i++)
                 {
-                    if (maxAndMin[0] < array[i])
+                    if (max < array[i])
                     {
                         l = i;
-                        maxAndMin[0] = array[i];
+                        max = array[i];
                     }
                 }
             }

@@ -19,7 +19,7 @@ namespace LorleTor.Algorithms
             double[] signal = new double[m];
             double[] temp = new double[m];
             double[] temp2 = new double[m];
-            double[] temp3 = new double[(m + 2)];
+            double[] temp3 = new double[m + 2];
             for (int i = 0; i < signal.Length; i++)
             {
                 signal[i] = data[i];

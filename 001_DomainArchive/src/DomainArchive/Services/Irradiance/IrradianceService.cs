@@ -143,9 +143,7 @@ namespace DomainArchive.Services.Iirradiance
                 return Tuple.Create(false, _localize.GetString(LocalizeConstant.FILE_NO_EXIST));
             }
 
-            var res = await CsvUtil.ReadAsync(filePath);
-
-            var data = res;
+            var data = await CsvUtil.ReadAsync(filePath);
             var result = new List<double>();
 
             for (var r = 0; r < data.Count; r++)
@@ -230,9 +228,7 @@ namespace DomainArchive.Services.Iirradiance
                 return Tuple.Create(false, _localize.GetString(LocalizeConstant.IRRADIANCE_SHAPE_CALIBRATION_NOT_FOUND));
             }
 
-            var res = await CsvUtil.ReadAsync(filePath);
-
-            var data = res;
+            var data = await CsvUtil.ReadAsync(filePath);
             var result = new double[data.Count];
 
             for (var r = 0; r < data.Count; r++)
@@ -259,9 +255,7 @@ namespace DomainArchive.Services.Iirradiance
                 throw new AlterException(_localize.GetString(LocalizeConstant.IRRADIANCE_STANDARD_NOT_FOUND));
             }
 
-            var res = await CsvUtil.ReadAsync(filePath);
-
-            var data = res;
+            var data = await CsvUtil.ReadAsync(filePath);
 
             var si = new List<double>();
             var sw = new List<double>();
