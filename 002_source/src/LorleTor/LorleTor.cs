@@ -1331,11 +1331,11 @@ namespace LorleTor
         protected bool InitilizeDeviceParm()
         {
             string pn = getProductPN().ToUpper().Replace("ATP", "");
-            int startPixel = 0;
+            int modelNum = 0;
 
             if (pn.StartsWith("6500"))
             {
-                startPixel = 6500;
+                modelNum = 6500;
             }
 
             int iMaxIntegrationTime = getIntegrationTimeMaximum();
@@ -1348,7 +1348,7 @@ namespace LorleTor
                 DeviceParameter.MaxIntegrationTime = int.MaxValue;
             }
 
-            return PT50030dll.SetDeviceProperty(pn, startPixel, iMaxIntegrationTime);
+            return PT50030dll.SetDeviceProperty(pn, modelNum, iMaxIntegrationTime);
         }
 
         bool IsBitSet(int b, int pos)
@@ -1753,49 +1753,49 @@ namespace LorleTor
         /// <returns></returns>
         public int GetCCDSize(string pn, string usbSn)
         {           
-            string scccdType = pn.Substring(3, 1);
-            string scccdType4 = pn.Substring(3, 4);
+            string ccdType = pn.Substring(3, 1);
+            string ccdType4 = pn.Substring(3, 4);
 
             int pointNum = 2048;
 
-            switch (scccdType)
+            switch (ccdType)
             {
                 case "1":
                     pointNum = 1024;
-                    if (scccdType4 == "1010")
+                    if (ccdType4 == "1010")
                         pointNum = 512;
                     break;
                 case "2":
                     pointNum = 2048;
-                    if (scccdType4 == "2100")
+                    if (ccdType4 == "2100")
                         pointNum = 512;
                     break;
                 case "3":
                     pointNum = 4096;
-                    if (scccdType4 == "3030" || scccdType4 == "3330")
+                    if (ccdType4 == "3030" || ccdType4 == "3330")
                         pointNum = 2048;
                     break;
                 case "4":
                     pointNum = 3648;
                     break;
                 case "5":
-                    if (scccdType4 == "5000" || scccdType4 == "5020" || scccdType4 == "5001" || scccdType4 == "5330")
+                    if (ccdType4 == "5000" || ccdType4 == "5020" || ccdType4 == "5001" || ccdType4 == "5330")
                     {
                         pointNum = 2048;
                     }                      
-                    else if (scccdType4 == "5111" || scccdType4 == "5003")
+                    else if (ccdType4 == "5111" || ccdType4 == "5003")
                     {
                         pointNum = 2068;
                     }
-                    else if (scccdType4 == "5520")
+                    else if (ccdType4 == "5520")
                     {
                         pointNum = 2068;
                     }
-                    else if (scccdType4 == "5105")
+                    else if (ccdType4 == "5105")
                     {
                         pointNum = 3100;
                     }
-                    else if (scccdType4 == "5100")//5100较为特殊，需要根据有效像素范围计算
+                    else if (ccdType4 == "5100")//5100较为特殊，需要根据有效像素范围计算
                     {
                         int startPixel = getUsedPixelStart();
                         int endPixel = getUsedPixelEnd(2047);
@@ -1806,7 +1806,7 @@ namespace LorleTor
 
                         pointNum = endPixel - startPixel + 1;
                     }
-                    else if (scccdType4 == "5334" || scccdType4 == "5040" || scccdType4 == "5034")
+                    else if (ccdType4 == "5334" || ccdType4 == "5040" || ccdType4 == "5034")
                     {
                         pointNum = 4096;
                     }
@@ -1816,7 +1816,7 @@ namespace LorleTor
                     break;
                 case "8":
                     pointNum = 512;
-                    if (scccdType4 == "8600")
+                    if (ccdType4 == "8600")
                     {
                         pointNum = 256;
                     }
@@ -1834,49 +1834,49 @@ namespace LorleTor
         /// <returns></returns>
         public int GetCCDSize(string pn)
         {
-            string scccdType = pn.Substring(3, 1);
-            string scccdType4 = pn.Substring(3, 4);
+            string ccdType = pn.Substring(3, 1);
+            string ccdType4 = pn.Substring(3, 4);
 
             int pointNum = 2048;
 
-            switch (scccdType)
+            switch (ccdType)
             {
                 case "1":
                     pointNum = 1024;
-                    if (scccdType4 == "1010")
+                    if (ccdType4 == "1010")
                         pointNum = 512;
                     break;
                 case "2":
                     pointNum = 2048;
-                    if (scccdType4 == "2100")
+                    if (ccdType4 == "2100")
                         pointNum = 512;
                     break;
                 case "3":
                     pointNum = 4096;
-                    if (scccdType4 == "3030" || scccdType4 == "3330")
+                    if (ccdType4 == "3030" || ccdType4 == "3330")
                         pointNum = 2048;
                     break;
                 case "4":
                     pointNum = 3648;
                     break;
                 case "5":
-                    if (scccdType4 == "5000" || scccdType4 == "5020" || scccdType4 == "5001" || scccdType4 == "5330")
+                    if (ccdType4 == "5000" || ccdType4 == "5020" || ccdType4 == "5001" || ccdType4 == "5330")
                     {
                         pointNum = 2048;
                     }
-                    else if (scccdType4 == "5111" || scccdType4 == "5003")
+                    else if (ccdType4 == "5111" || ccdType4 == "5003")
                     {
                         pointNum = 2068;
                     }
-                    else if (scccdType4 == "5520")
+                    else if (ccdType4 == "5520")
                     {
                         pointNum = 2068;
                     }
-                    else if (scccdType4 == "5105")
+                    else if (ccdType4 == "5105")
                     {
                         pointNum = 3100;
                     }
-                    else if (scccdType4 == "5100")//5100较为特殊，需要根据有效像素范围计算
+                    else if (ccdType4 == "5100")//5100较为特殊，需要根据有效像素范围计算
                     {
                         int startPixel = getUsedPixelStart();
                         int endPixel = getUsedPixelEnd(2047);
@@ -1887,7 +1887,7 @@ namespace LorleTor
 
                         pointNum = endPixel - startPixel + 1;
                     }
-                    else if (scccdType4 == "5334" || scccdType4 == "5040" || scccdType4 == "5034")
+                    else if (ccdType4 == "5334" || ccdType4 == "5040" || ccdType4 == "5034")
                     {
                         pointNum = 4096;
                     }
@@ -1897,7 +1897,7 @@ namespace LorleTor
                     break;
                 case "8":
                     pointNum = 512;
-                    if (scccdType4 == "8600")
+                    if (ccdType4 == "8600")
                     {
                         pointNum = 256;
                     }

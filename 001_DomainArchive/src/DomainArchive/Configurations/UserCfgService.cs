@@ -16,7 +16,7 @@ namespace DomainArchive.Configurations
         {
             if (section != "UserCfg")
             {
-                throw new ArgumentException(string.Format("{0} is invalid", "section"));
+                throw new ArgumentException(string.Format("{0} is invalid", nameof(section)));
             }
 
             _userCfg.GetType().GetProperty(key).SetValue(_userCfg, value);
@@ -32,7 +32,7 @@ namespace DomainArchive.Configurations
         {
             if (section != "UserCfg")
             {
-                throw new ArgumentException(string.Format("{0} is invalid", "section"));
+                throw new ArgumentException(string.Format("{0} is invalid", nameof(section)));
             }
 
             _userCfg.GetType().GetProperty(key).SetValue(_userCfg, value);
@@ -53,7 +53,7 @@ namespace DomainArchive.Configurations
         {
             if (section != "UserCfg")
             {
-                throw new ArgumentException(string.Format("{0} is invalid", "section"));
+                throw new ArgumentException(string.Format("{0} is invalid", nameof(section)));
             }
 
             _userCfg.GetType().GetProperty(key).SetValue(_userCfg, value);

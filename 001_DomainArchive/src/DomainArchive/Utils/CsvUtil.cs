@@ -11,11 +11,11 @@ namespace DomainArchive.Utils
     {
         public static async Task WriteAppendAsync(string filePath, IList<List<double>> rows, string formater = "")
         {
-            var dataGird = rows
+            var dataGrid = rows
                 .Select(x => x.Select(item => item.ToString(formater)).ToList())
                 .ToList();
 
-            await WriteAppendAsync(filePath, dataGird);
+            await WriteAppendAsync(filePath, dataGrid);
         }
 
         public static async Task WriteAppendAsync(string filePath, IList<List<string>> rows)

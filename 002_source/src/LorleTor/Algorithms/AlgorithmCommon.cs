@@ -2,19 +2,19 @@ namespace LorleTor.Algorithms
 {
     internal class AlgorithmCommon
     {
-        public static double[] NewBaselineCorrectionInt2(double[] origin_signal_1, int lenght)
+        public static double[] BaselineCorrection(double[] origin_signal, int length)
         {
-            int m = lenght;
+            int m = length;
             int w = 7;
-            double[] signal_base = new double[lenght];
-            double[] signal_right = new double[lenght];
+            double[] signal_base = new double[length];
+            double[] signal_right = new double[length];
             for (int i = 0; i < signal_base.Length; i++)
             {
-                signal_base[i] = origin_signal_1[i];
+                signal_base[i] = origin_signal[i];
             }
             for (int i = 0; i < signal_right.Length; i++)
             {
-                signal_right[i] = origin_signal_1[i];
+                signal_right[i] = origin_signal[i];
             }
             for (int i = 0; i < 20; i++)
             {
@@ -64,7 +64,7 @@ namespace LorleTor.Algorithms
             }
 
             double[] out1 = new double[m];
-            for (int k = 0; k < m; k++) { out1[k] = origin_signal_1[k] - signal_base[k]; if (out1[k] < 0) { out1[k] = 0; } }
+            for (int k = 0; k < m; k++) { out1[k] = origin_signal[k] - signal_base[k]; if (out1[k] < 0) { out1[k] = 0; } }
             return out1;
         }
 

@@ -27,23 +27,23 @@ namespace LorleTor.Services
             }
             double[] smoothedData = _savitzkyGolaySmooth.Smoothing(intensity);
             MinusMeans(smoothedData);
-            double[] correctedData = AlgorithmCommon.NewBaselineCorrectionInt2(smoothedData, smoothedData.Length);
+            double[] correctedData = AlgorithmCommon.BaselineCorrection(smoothedData, smoothedData.Length);
             return DoCalcCentroid(wavelength, correctedData);
         }
 
         private void MinusMeans(double[] smoothedData)
         {
             int length = smoothedData.Length;
-            double tem = 0;
-            double be = 0;
+            double sum = 0;
+            double mean = 0;
             for (int i = 0; i < length; i++)
             {
-                tem += smoothedData[i];
+                sum += smoothedData[i];
             }
-            be = tem / length;
+            mean = sum / length;
             for (int i = 0; i < length; i++)
             {
-                smoothedData[i] = smoothedData[i] - be;
+                smoothedData[i] = smoothedData[i] - mean;
                 if (smoothedData[i] < 0)
                 {
                     smoothedData[i] = 0;
@@ -68,14 +68,14 @@ namespace LorleTor.Services
                     itemcount++;
                 }
             }
-            double nume = 0;
-            double demo = 0;
+            double numerator = 0;
+            double denominator = 0;
             for (int i = 0; i < itemcount; i++)
             {
-                nume += x[i] * y[i];
-                demo += y[i];
+                numerator += x[i] * y[i];
+                denominator += y[i];
             }
-            double centroid = demo == 0 ? 0 : nume / demo;
+            double centroid = denominator == 0 ? 0 : numerator / denominator;
             return centroid;
         }
     }

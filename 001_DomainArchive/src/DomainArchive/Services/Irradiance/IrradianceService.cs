@@ -81,15 +81,15 @@ namespace DomainArchive.Services.Iirradiance
                 throw new AlterException("Unsupport integration time unit!");
             }
 
-            for (var zx = 0; zx < parameter.Data.Length; zx++)
+            for (var i = 0; i < parameter.Data.Length; i++)
             {
                 if (parameter.AngleUnit == 0)
                 {
-                    rate[zx] = parameter.Data[zx] * Math.Cos(parameter.Angle * Math.PI / 180) / tsp * 0.1882195082;
+                    rate[i] = parameter.Data[i] * Math.Cos(parameter.Angle * Math.PI / 180) / tsp * 0.1882195082;
                 }
                 else if (parameter.AngleUnit == 1)
                 {
-                    rate[zx] = parameter.Data[zx] * Math.Cos(parameter.Angle) / tsp * 0.1882195082;
+                    rate[i] = parameter.Data[i] * Math.Cos(parameter.Angle) / tsp * 0.1882195082;
                 }
                 else
                 {
@@ -98,7 +98,7 @@ namespace DomainArchive.Services.Iirradiance
 
                 if (parameter.IsShapeCorrect)
                 {
-                    rate[zx] = rate[zx] * CALIBRATION_COEFF[zx];
+                    rate[i] = rate[i] * CALIBRATION_COEFF[i];
                 }
             }
 
@@ -172,27 +172,27 @@ namespace DomainArchive.Services.Iirradiance
                 throw new AlterException(_localize.GetString(LocalizeConstant.IRRADIANCE_CALIBRATION_WAVELENGTH_EXCEED));
             }
 
-            var wsx = new List<double>();
+            var coeff = new List<double>();
 
             for (var i = 0; i < wavelength.Count; i++)
             {
                 var xi = 1.0;
-                var ifd = sw.BinarySearch(wavelength[i]);
-                if (ifd < 0)
+                var index = sw.BinarySearch(wavelength[i]);
+                if (index < 0)
                 {
-                    ifd = ~ifd;
-                    var vp = (si[ifd] - si[ifd - 1]) / (sw[ifd] - sw[ifd - 1]);
-                    xi = (si[ifd - 1] + vp * (wavelength[i] - sw[ifd - 1])) / irradiance[i];
+                    index = ~index;
+                    var slope = (si[index] - si[index - 1]) / (sw[index] - sw[index - 1]);
+                    xi = (si[index - 1] + slope * (wavelength[i] - sw[index - 1])) / irradiance[i];
                 }
                 else
                 {
-                    xi = si[ifd] / irradiance[i];
+                    xi = si[index] / irradiance[i];
                 }
 
-                wsx.Add(xi);
+                coeff.Add(xi);
             }
 
-            return Tuple.Create<bool, string, List<double>>(true, string.Empty, wsx);
+            return Tuple.Create<bool, string, List<double>>(true, string.Empty, coeff);
         }
 
         public async Task<Tuple<bool, string>> SaveCoeffAsync(List<double> coeff, string deviceSN)

@@ -11,7 +11,7 @@ namespace Gallavio.Common.Logger
             _logger.Error(ex, message);
         }
 
-        public void Debug<T>(T value)
+        public void Debug<TValue>(TValue value)
         {
             _logger.Debug(value);
         }
